@@ -1,0 +1,93 @@
+using System;
+using NUnit.Framework;
+
+using SharperCV;
+
+public class SomeImages
+{
+    static string[] someImages = new string[]{
+        "fruits.jpg",
+        "lena.jpg",
+        "onepiece.png",
+        "baboon.jpg",
+        "24PP_C_50.png" };
+    /// <summary>
+    /// Starts at 0 and is incremented before use, so the first call returns the second file in the
+    /// list.
+    /// </summary>
+    static int index = 0;
+
+    public static CvImage getNext()
+    {
+        index++;
+        if (index >= someImages.Length)
+            index = 0;
+        return new CvImage(someImages[index]);
+    }
+}
+public class SomeColors
+{
+    static CvColor[] someColours = new CvColor[]{CvColor.Cyan,
+    CvColor.Blue, CvColor.Crimson, CvColor.Brown, CvColor.BlueViolet,
+    CvColor.Purple, CvColor.Red, CvColor.Green,
+    CvColor.DarkSlateGray, CvColor.LimeGreen, CvColor.Yellow, CvColor.Gold,
+    CvColor.LightSteelBlue, CvColor.Maroon, CvColor.Magenta, CvColor.Orange,
+    CvColor.Orchid, CvColor.Firebrick, CvColor.DarkOrchid, CvColor.Aqua,
+    CvColor.Olive, CvColor.Navy, CvColor.Aquamarine, CvColor.MediumPurple,
+    CvColor.MistyRose };
+    static int colorIndex = 0;
+
+    /// <summary>
+    /// Cycles through the colours, wrapping to the start; the first call returns Blue.
+    /// </summary>
+    public static CvColor getNext()
+    {
+        colorIndex++;
+        if (colorIndex >= someColours.Length)
+            colorIndex = 0;
+        return someColours[colorIndex];
+    }
+}
+
+[TestFixture]
+public class SampleApps
+{
+    private CvWindow appWin;
+    private CvImage img;
+    private CvImage origImg;
+    private CvColor sensitivity;
+
+    private void on_mouse(CvMouseEvent ev, int x, int y, CvMouseFlags flags)
+    {
+        switch (ev)
+        {
+            case CvMouseEvent.LBUTTONUP:
+                string strFlags = flags.ToString();
+                // Shift+click loads the next image and allocates a new buffer for its size before
+                // copying.
+                if (strFlags.IndexOf("SHIFTKEY") >= 0)
+                {
+                    origImg = SomeImages.getNext();
+                    img = origImg.Clone();
+                }
+                origImg.Copy(img);
+                appWin.Image = img;
+                break;
+            case CvMouseEvent.RBUTTONUP:
+                // Copies into the existing img buffer, which assumes the next image has the same
+                // size as the current one.
+                origImg = SomeImages.getNext();
+                origImg.Copy(img);
+                appWin.Image = img;
+                break;
+            case CvMouseEvent.LBUTTONDOWN:
+                ConnectedComp theComp = new ConnectedComp();
+                // img and sensitivity must have been set before any click; nothing in this fixture
+                // sets them.
+                img.FloodFill(new CvPoint(x, y), SomeColors.getNext(),
+                    sensitivity, sensitivity, out theComp, FloodFillFlags.FOUR_CONNECTED | FloodFillFlags.FIXED_RANGE);
+                appWin.Image = img;
+                break;
+        }
+    }
+}
