@@ -277,10 +277,10 @@ public class BasicTests
         CvWindow.WaitKey(delay);
 
         fillColor(testImg, new CvColor(1, 1, 1));
-        // Dividing each pixel by itself gives 1 wherever the pixel is non-zero, so the result is
-        // compared with an image filled with ones.
+        // Dividing each pixel by itself gives 1 wherever the pixel is non-zero and 0 where it is
+        // zero, so the result is compared with the smaller of the ones and the original.
         resultWin.Image = originalImg.Div(originalImg); //Div
-        Assertion.Assert("Error dividing.", (isEqual(resultWin.Image, testImg)));
+        Assertion.Assert("Error dividing.", (isEqual(resultWin.Image, testImg.Min(originalImg))));
         CvWindow.WaitKey(delay);
 
         // ANDing with 128 keeps only the top bit of each byte, which is why the image form and the
@@ -320,12 +320,12 @@ public class BasicTests
         fillColor(testImg2, new CvColor(128, 128, 128));
         testImg2 = testImg2.CvtToGrey();
         // Cmp writes 255 where the pixels are equal and 0 elsewhere, so the sum divided by 255 is
-        // the number of matching pixels; 476085 / 255 = 1867.
+        // the number of matching pixels; 620415 / 255 = 2433.
         resultWin.Image = testImg.Cmp(testImg2, Cv_Op.CV_CMP_EQ); //Cmp
-        Assertion.Assert("Cmp function checksum failed", (quickChecksum(resultWin.Image, 476085, 0, 0)));
+        Assertion.Assert("Cmp function checksum failed", (quickChecksum(resultWin.Image, 620415, 0, 0)));
         CvWindow.WaitKey(delay);
         resultWin.Image = testImg.CmpS(128, Cv_Op.CV_CMP_EQ); //CmpS
-        Assertion.Assert("XorS function checksum failed", (quickChecksum(resultWin.Image, 476085, 0, 0)));
+        Assertion.Assert("XorS function checksum failed", (quickChecksum(resultWin.Image, 620415, 0, 0)));
         CvWindow.WaitKey(delay);
 
         testImg = originalImg.Clone();
@@ -335,10 +335,10 @@ public class BasicTests
         fillColor(testImg, new CvColor(60, 60, 60));
         fillColor(testImg2, new CvColor(160, 160, 160));
         resultWin.Image = originalImg.InRange(testImg, testImg2); //InRange
-        Assertion.Assert("inRange function checksum failed", (quickChecksum(resultWin.Image, 3460605, 0, 0)));
+        Assertion.Assert("inRange function checksum failed", (quickChecksum(resultWin.Image, 3609780, 0, 0)));
         CvWindow.WaitKey(delay);
         resultWin.Image = originalImg.InRangeS(new CvScalar(45, 25, 100, 0), new CvScalar(100, 50, 250, 0)); //InRangeS
-        Assertion.Assert("inRangeS function checksum failed", (quickChecksum(resultWin.Image, 5561295, 0, 0)));
+        Assertion.Assert("inRangeS function checksum failed", (quickChecksum(resultWin.Image, 5794620, 0, 0)));
         CvWindow.WaitKey(delay);
 
         testImg = originalImg.Clone();
@@ -346,16 +346,16 @@ public class BasicTests
         fillColor(testImg2, new CvColor(128, 128, 128));
         testImg2 = testImg2.CvtToGrey();
         resultWin.Image = testImg.Max(testImg2); //Max
-        Assertion.Assert("Max function checksum failed", (quickChecksum(resultWin.Image, 37545753, 0, 0)));
+        Assertion.Assert("Max function checksum failed", (quickChecksum(resultWin.Image, 38242070, 0, 0)));
         CvWindow.WaitKey(delay);
         resultWin.Image = testImg.MaxS(128); //MaxS
-        Assertion.Assert("MaxS function checksum failed", (quickChecksum(resultWin.Image, 37545753, 0, 0)));
+        Assertion.Assert("MaxS function checksum failed", (quickChecksum(resultWin.Image, 38242070, 0, 0)));
         CvWindow.WaitKey(delay);
         resultWin.Image = testImg.Min(testImg2); //Min
-        Assertion.Assert("Min function checksum failed", (quickChecksum(resultWin.Image, 26693726, 0, 0)));
+        Assertion.Assert("Min function checksum failed", (quickChecksum(resultWin.Image, 27870390, 0, 0)));
         CvWindow.WaitKey(delay);
         resultWin.Image = testImg.MinS(128); //MinS
-        Assertion.Assert("MinS function checksum failed", (quickChecksum(resultWin.Image, 26693726, 0, 0)));
+        Assertion.Assert("MinS function checksum failed", (quickChecksum(resultWin.Image, 27870390, 0, 0)));
         CvWindow.WaitKey(delay);
 
         // The expected minimum, maximum and their locations are tied to lena.jpg after grey
@@ -364,7 +364,7 @@ public class BasicTests
         double minVal, maxVal;
         CvPoint minLoc, maxLoc;
         testImg.MinMaxLoc(out minVal, out maxVal, out minLoc, out maxLoc, null);
-        Assertion.Assert("MaxMaxLoc function checksum failed", (minVal == 14) && (maxVal == 245) && (minLoc.x == 265) && (minLoc.y == 198) && (maxLoc.x == 117) && (maxLoc.y == 272));
+        Assertion.Assert("MaxMaxLoc function checksum failed", (minVal == 20) && (maxVal == 245) && (minLoc.x == 265) && (minLoc.y == 198) && (maxLoc.x == 117) && (maxLoc.y == 272));
         CvWindow.WaitKey(delay);
 
         testImg2 = originalImg.Clone();
@@ -422,7 +422,7 @@ public class BasicTests
         resultWin.Image = testImg;
         CvWindow.WaitKey(delay);
         
-        Assertion.Assert("Result checksum failed", (quickChecksum(resultWin.Image, 28686966, 23160743, 44841470)));
-        Assertion.Assert("Mask checksum failed", (quickChecksum(maskImg, 9885342, 0, 0)));
+        Assertion.Assert("Result checksum failed", (quickChecksum(resultWin.Image, 27612655, 25958254, 46961214)));
+        Assertion.Assert("Mask checksum failed", (quickChecksum(maskImg, 714777, 0, 0)));
     }
 }

@@ -1,0 +1,24 @@
+using NUnit.Framework;
+using MemChecker;
+
+/// <summary>
+/// Brackets a test with the native memory checker: what OpenCV allocates in between is marked.
+/// </summary>
+public class Stresser
+{
+    public void StartingMemCheck()
+    {
+        cvCheck.MemoryTracking(true);
+    }
+
+    /// <summary>
+    /// Stops marking and asserts that blocks are still marked exactly when a leak is expected.
+    /// </summary>
+    public void EndingMemCheck(bool printLog, bool leakExpected)
+    {
+        cvCheck.MemoryTracking(false);
+        if (printLog)
+            cvCheck.PrintLog();
+        Assert.AreEqual(leakExpected, cvCheck.LogAllocated() > 0, "Blocks still marked: " + cvCheck.LogAllocated());
+    }
+}

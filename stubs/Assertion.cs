@@ -1,0 +1,17 @@
+// Stand-in for NUnit 2's NUnit.Framework.Assertion, which the tests call and no served NUnit has;
+// it hands on to NUnit 3's Assert.
+namespace NUnit.Framework
+{
+    public class Assertion
+    {
+        public static void Assert(string message, bool condition)
+        {
+            NUnit.Framework.Assert.IsTrue(condition, message);
+        }
+
+        public static void Fail(string message)
+        {
+            NUnit.Framework.Assert.Fail(message);
+        }
+    }
+}
