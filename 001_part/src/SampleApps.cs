@@ -57,6 +57,19 @@ public class SampleApps
     private CvImage origImg;
     private CvColor sensitivity;
 
+    [Test]
+    public void FloodFillApp()
+    {
+        appWin = new CvWindow("Flood fill - click to fill, shift+click or right click for the next picture.");
+        origImg = SomeImages.getNext();
+        img = origImg.Clone();
+        sensitivity = new CvColor(20, 20, 20);
+        appWin.Image = img;
+        appWin.SetMouseCallback(on_mouse);
+        CvWindow.WaitKey(20000);
+        appWin.Close();
+    }
+
     private void on_mouse(CvMouseEvent ev, int x, int y, CvMouseFlags flags)
     {
         switch (ev)
@@ -82,8 +95,7 @@ public class SampleApps
                 break;
             case CvMouseEvent.LBUTTONDOWN:
                 ConnectedComp theComp = new ConnectedComp();
-                // img and sensitivity must have been set before any click; nothing in this fixture
-                // sets them.
+                // img and sensitivity are set by FloodFillApp before any click.
                 img.FloodFill(new CvPoint(x, y), SomeColors.getNext(),
                     sensitivity, sensitivity, out theComp, FloodFillFlags.FOUR_CONNECTED | FloodFillFlags.FIXED_RANGE);
                 appWin.Image = img;

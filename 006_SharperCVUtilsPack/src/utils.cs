@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace SharperCV.UtilsPack
 {
@@ -16,13 +17,21 @@ namespace SharperCV.UtilsPack
         public static System.Drawing.Bitmap ToBitmap(CvImage img)
         {
          
-            // The bitmap wraps the image's pixel memory without copying, so the image must outlive
-            // it; stride width*3 assumes three-byte pixels with no row padding, e.g. width 10
-            // gives 30 bytes.
+            // The pixels are copied row by row into a bitmap of its own (libgdiplus cannot wrap
+            // three-byte pixels in place); each row is width*3 bytes, e.g. width 10 gives 30.
             System.Drawing.Bitmap bit = new System.Drawing.Bitmap(
                 img.Size.width, img.Size.height,
-                img.Size.width * 3, System.Drawing.Imaging.PixelFormat.Format24bppRgb,
-                img.getPixelAddr(0, 0, 0));
+                System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            System.Drawing.Imaging.BitmapData data = bit.LockBits(
+                new System.Drawing.Rectangle(0, 0, img.Size.width, img.Size.height),
+                System.Drawing.Imaging.ImageLockMode.WriteOnly, bit.PixelFormat);
+            byte[] row = new byte[img.Size.width * 3];
+            for (int y = 0; y < img.Size.height; y++)
+            {
+                Marshal.Copy(img.getPixelAddr(0, y, 0), row, 0, row.Length);
+                Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+            }
+            bit.UnlockBits(data);
             return bit;
         }
     }

@@ -24,6 +24,16 @@ namespace openCVSpriteFactory
         // This is a delegate object
         Controller theController;
 
+        public SpriteAVI(CvImage background, CvImage[] sprite, CvImage[] spriteMask, Controller theController)
+        {
+            original = background;
+            current = background.Copy();
+            this.sprite = sprite;
+            this.spriteMask = spriteMask;
+            this.theController = theController;
+            spriteRect = new CvRect(0, 0, sprite[0].Size.width, sprite[0].Size.height);
+        }
+
 
 
 

@@ -23,7 +23,7 @@ namespace openCVSpriteFactory
             CvImage[] someFiles = new CvImage[NUM_OF_SPRITES];
             CvImage[] someMasks = new CvImage[NUM_OF_SPRITES];
             for (int i = 0; i < NUM_OF_SPRITES; i++)
-                someFiles[i] = new CvImage(@"..\images\ball" + (i + 1).ToString() + ".jpg");
+                someFiles[i] = new CvImage(@"../images/ball" + (i + 1).ToString() + ".jpg");
             
             // Create circular masks
             CvImage sharpieMask = someFiles[1].CvtToGrey();
@@ -36,7 +36,7 @@ namespace openCVSpriteFactory
                 someMasks[i] = sharpieMask;
 
             SpriteAVI.Controller aSprite = new SpriteAVI.Controller(moveSprite);
-            theAVI = new SpriteAVI(new CvImage(@"..\images\lena.jpg"),
+            theAVI = new SpriteAVI(new CvImage(@"../images/lena.jpg"),
                                    someFiles,
                                    someMasks,
                                    aSprite);

@@ -23,6 +23,15 @@ namespace SampleSoccerAVI
 		
 		private Controller theController;	//	The sprite moving method.
 		
+		public SpriteAVI(CvImage background, CvImage[] sprite, CvImage[] spriteMask, Controller theController) {
+			original = background;
+			current = background.Copy();
+			this.sprite = sprite;
+			this.spriteMask = spriteMask;
+			this.theController = theController;
+			spriteRect = new CvRect(0, 0, sprite[0].Size.width, sprite[0].Size.height);
+			}
+		
 		private void unpasteSprite() {
 			// Only the sprite's rectangle is restored from the untouched background, erasing the
 			// last frame's ball before it moves.
