@@ -16,7 +16,7 @@ namespace xmldoc2html
 
         public ReflectSource(string fileNameBase)
         {
-            theAssm = Assembly.LoadFile(fileNameBase + ".dll");
+            theAssm = Assembly.LoadFile(System.IO.Path.GetFullPath(fileNameBase + ".dll"));
         }
         /// <summary>
         /// This finds all the MethodInfo with the specified name.  It is to get the raw parameter types.

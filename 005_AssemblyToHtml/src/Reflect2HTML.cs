@@ -16,7 +16,7 @@ namespace AssemblyToHtml
         private BindingFlags theFlags = (BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 
         public Reflect2HTML(string fileNameBase, TextWriter tw, TextWriter tx, string prologue, string epilogue) {
-            theAssm = Assembly.LoadFile(fileNameBase + ".dll");
+            theAssm = Assembly.LoadFile(Path.GetFullPath(fileNameBase + ".dll"));
             this.tw = tw;
             this.tx = tx;
             this.prologue = prologue;
@@ -39,20 +39,31 @@ namespace AssemblyToHtml
         }
 
         public void toXML() {
-            tw.WriteLine(prologue);
+            tx.WriteLine(prologue);
             foreach (Type T in theAssm.GetTypes()) {
                 if (T.IsPublic) {
-                    doType("Toplevel", T);
+                    XML_doType("Toplevel", T);
                 } else {
-                    tw.WriteLine("<font color=\"red\"> Not public {0} </font>", T.Name);
+                    tx.WriteLine("<font color=\"red\"> Not public {0} </font>", T.Name);
                 }
             }
-            tw.WriteLine(epilogue);
-            tw.Close();
+            tx.WriteLine(epilogue);
+            tx.Close();
         }
 
+        /// <summary>
+        /// One element per type with a child for each public member, as doMembers lists them;
+        /// nested types are written inside their enclosing type's element.
+        /// </summary>
         private void XML_doType(string context, Type T) {
-            
+            tx.WriteLine("<type context=\"{0}\" name=\"{1}\">", context, T.Name);
+            foreach (MemberInfo mi in T.GetMembers(theFlags)) {
+                tx.WriteLine("<member kind=\"{0}\" name=\"{1}\"/>", toCSType(mi.MemberType.ToString()), mi.Name);
+            }
+            foreach (Type nested in T.GetNestedTypes(theFlags)) {
+                XML_doType("NESTED", nested);
+            }
+            tx.WriteLine("</type>");
         }
         /// <summary>
         /// Section order is fixed. Nested types recurse back through doType, so types nested at any
