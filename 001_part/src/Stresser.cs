@@ -19,6 +19,7 @@ public class Stresser
         cvCheck.MemoryTracking(false);
         if (printLog)
             cvCheck.PrintLog();
-        Assert.AreEqual(leakExpected, cvCheck.LogAllocated() > 0, "Blocks still marked: " + cvCheck.LogAllocated());
+        long marked = cvCheck.LogAllocated();
+        Assert.AreEqual(leakExpected, marked > 0, "Blocks still marked: " + marked);
     }
 }

@@ -24,7 +24,7 @@ namespace SharperCV
         CvImage image;
         // Kept so that the garbage collector leaves them alone while OpenCV holds them.
         Native.MouseCallback mouseCallback;
-        Native.TrackbarCallback trackbarCallback;
+        TrackbarCallback trackbarCallback;
         IntPtr trackbarValue;
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace SharperCV
         /// </summary>
         public void CreateTrackbar(string trackbarName, int value, int count, TrackbarCallback handler)
         {
-            trackbarCallback = new Native.TrackbarCallback(handler);
+            trackbarCallback = handler;
             trackbarValue = Marshal.AllocHGlobal(sizeof(int));
             Marshal.WriteInt32(trackbarValue, value);
             Native.cvCreateTrackbar(trackbarName, name, trackbarValue, count, trackbarCallback);

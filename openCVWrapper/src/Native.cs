@@ -11,7 +11,6 @@ namespace SharperCV
         const string highgui = "highgui";
 
         internal delegate void MouseCallback(int ev, int x, int y, int flags, IntPtr param);
-        internal delegate void TrackbarCallback(int pos);
 
         [DllImport(cxcore)] internal static extern IntPtr cvCreateImage(CvSize size, int depth, int channels);
         [DllImport(cxcore)] internal static extern void cvReleaseImage(ref IntPtr image);
@@ -73,7 +72,7 @@ namespace SharperCV
         [DllImport(highgui)] internal static extern IntPtr cvGetWindowHandle(string name);
         [DllImport(highgui)] internal static extern int cvWaitKey(int delay);
         [DllImport(highgui)] internal static extern void cvSetMouseCallback(string windowName, MouseCallback onMouse, IntPtr param);
-        [DllImport(highgui)] internal static extern int cvCreateTrackbar(string trackbarName, string windowName, IntPtr value, int count, TrackbarCallback onChange);
+        [DllImport(highgui)] internal static extern int cvCreateTrackbar(string trackbarName, string windowName, IntPtr value, int count, CvWindow.TrackbarCallback onChange);
         [DllImport(highgui)] internal static extern IntPtr cvCreateCameraCapture(int index);
         [DllImport(highgui)] internal static extern IntPtr cvQueryFrame(IntPtr capture);
         [DllImport(highgui)] internal static extern void cvReleaseCapture(ref IntPtr capture);
