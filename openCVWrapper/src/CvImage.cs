@@ -81,12 +81,18 @@ namespace SharperCV
             return image == null ? IntPtr.Zero : image.ptr;
         }
 
+        // A new image of this one's depth with the given size and channels, filled by op.
+        CvImage Made(CvSize size, int channels, Action<IntPtr> op)
+        {
+            CvImage dst = new CvImage(size, (BitDepths)Header.depth, channels);
+            op(dst.ptr);
+            return dst;
+        }
+
         // A new image of this one's size and depth with the given channels, filled by op.
         CvImage Made(int channels, Action<IntPtr> op)
         {
-            CvImage dst = new CvImage(Size, (BitDepths)Header.depth, channels);
-            op(dst.ptr);
-            return dst;
+            return Made(Size, channels, op);
         }
 
         /// <summary>
@@ -163,9 +169,7 @@ namespace SharperCV
         public CvImage PyrDown()
         {
             CvSize size = Size;
-            CvImage dst = new CvImage(new CvSize((size.width + 1) / 2, (size.height + 1) / 2), (BitDepths)Header.depth, Channels);
-            Native.cvPyrDown(ptr, dst.ptr, CV_GAUSSIAN_5x5);
-            return dst;
+            return Made(new CvSize((size.width + 1) / 2, (size.height + 1) / 2), Channels, d => Native.cvPyrDown(ptr, d, CV_GAUSSIAN_5x5));
         }
 
         /// <summary>
@@ -174,9 +178,7 @@ namespace SharperCV
         public CvImage PyrUp()
         {
             CvSize size = Size;
-            CvImage dst = new CvImage(new CvSize(size.width * 2, size.height * 2), (BitDepths)Header.depth, Channels);
-            Native.cvPyrUp(ptr, dst.ptr, CV_GAUSSIAN_5x5);
-            return dst;
+            return Made(new CvSize(size.width * 2, size.height * 2), Channels, d => Native.cvPyrUp(ptr, d, CV_GAUSSIAN_5x5));
         }
 
         /// <summary>
