@@ -57,7 +57,7 @@ public class SampleApps
     private CvImage origImg;
     private CvColor sensitivity;
 
-    [Test]
+    [Test, Explicit]
     public void FloodFillApp()
     {
         appWin = new CvWindow("Flood fill - click to fill, shift+click or right click for the next picture.");

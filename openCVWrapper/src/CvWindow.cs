@@ -19,6 +19,8 @@ namespace SharperCV
         public delegate void MouseCallback(CvMouseEvent ev, int x, int y, CvMouseFlags flags);
 
         const int CV_WINDOW_AUTOSIZE = 1;
+        // A plain window: without it Qt's highgui adds tool and status bars and keeps the right button for its menu.
+        const int CV_GUI_NORMAL = 0x10;
 
         string name;
         CvImage image;
@@ -33,7 +35,7 @@ namespace SharperCV
         public CvWindow(string name)
         {
             this.name = name;
-            Native.cvNamedWindow(name, CV_WINDOW_AUTOSIZE);
+            Native.cvNamedWindow(name, CV_WINDOW_AUTOSIZE | CV_GUI_NORMAL);
         }
 
         /// <summary>
@@ -75,7 +77,12 @@ namespace SharperCV
         /// </summary>
         public static int WaitKey(int ms)
         {
-            return Native.cvWaitKey(ms);
+            // Qt's highgui reports Shift pressed on its own as a key (0xFFE1, 0xFFE2); wait on for a real one.
+            int key;
+            do
+                key = Native.cvWaitKey(ms);
+            while (key == 0xFFE1 || key == 0xFFE2);
+            return key;
         }
 
         /// <summary>
