@@ -20,6 +20,9 @@ public class Stresser
         if (printLog)
             cvCheck.PrintLog();
         long marked = cvCheck.LogAllocated();
-        Assert.AreEqual(leakExpected, marked > 0, "Blocks still marked: " + marked);
+        if (leakExpected)
+            Assertion.Assert("A leak was expected, but no block is marked", marked > 0);
+        else
+            Assertion.Assert("No leak was expected, but " + marked + " blocks are still marked", marked == 0);
     }
 }

@@ -1,7 +1,8 @@
 // The native memory checker behind memCheckCs.cs (libOpenCV_cpp.so): it counts the blocks that
 // OpenCV itself allocates and frees. OpenCV's libraries allocate through cv::fastMalloc and
 // cv::fastFree, called through each library's PLT; while tracking, the GOT slots of those calls in
-// the loaded libopencv_* libraries point at counting versions that hand on to the real ones.
+// the loaded libopencv_* libraries point at counting versions that hand on to the real ones. This
+// library is linked against libopencv_core and libopencv_imgproc, so they are loaded with it.
 #include <dlfcn.h>
 #include <link.h>
 #include <sys/mman.h>
@@ -149,12 +150,9 @@ extern "C" char* print_log()
 // Off: stops marking; frees still unmark.
 extern "C" void turn_on(int on)
 {
-    static bool hooked = false;
-    if (on && !hooked)
-    {
+    // Libraries loaded since the last phase are hooked too; hooking a slot again changes nothing.
+    if (on)
         dl_iterate_phdr(hookLibrary, 0);
-        hooked = true;
-    }
     std::lock_guard<std::mutex> lock(guard);
     if (on)
     {
