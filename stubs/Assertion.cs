@@ -1,4 +1,4 @@
-// Stand-in for NUnit 2's NUnit.Framework.Assertion, which the tests call and no served NUnit has;
+// Stand-in for NUnit 2's NUnit.Framework.Assertion, which the tests call and NUnit 3 no longer has;
 // it hands on to NUnit 3's Assert.
 namespace NUnit.Framework
 {

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using NUnit.Framework;
 using SharperCV;
 using SharperCV.UtilsPack;
@@ -48,6 +49,33 @@ public class SampleTests
             Assertion.Assert("Sprite outside its rectangle", diff.Sum().val0 == all);
             Assertion.Assert("Rectangle does not move", rect.x == 3 * (i + 1) && rect.y == 2 * (i + 1));
         }
+    }
+
+    static double redPixels(CvImage image)
+    {
+        CvScalar red = new CvScalar(0, 0, 255, 0);
+        return image.InRangeS(red, red).Sum().val0 / 255;
+    }
+
+    [Test]
+    public void goodPointsFollowSlider()
+    {
+        SampleGoodPointsToTrack.SampleGoodPointsToTrack sample = new SampleGoodPointsToTrack.SampleGoodPointsToTrack();
+        CvImage lena = new CvImage("lena.jpg", 1);
+        CvImage shown = lena.Copy();
+        CvWindow window = new CvWindow("Good Points", shown);
+        // What Run sets up before it waits for a key.
+        object[] fields = { "colorImg", lena, "greyImg", lena.CvtToGrey(), "colorPoints", shown, "mainWin", window };
+        for (int i = 0; i < fields.Length; i += 2)
+            sample.GetType().GetField((string)fields[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sample, fields[i + 1]);
+        CvImage disc = lena.CloneWithoutContents();
+        disc.Zero();
+        disc.Circle(new CvPoint(50, 50), 10, new CvColor(255, 0, 0), -1);
+        sample.handlerT1(0);
+        Assertion.Assert("Slider at 0 does not show one point", redPixels(shown) == redPixels(disc));
+        sample.handlerT1(12);
+        Assertion.Assert("Slider at 12 does not show twelve points", redPixels(shown) == 12 * redPixels(disc));
+        window.Close();
     }
 
     [Test]
