@@ -71,10 +71,11 @@ public class SampleTests
         CvImage disc = lena.CloneWithoutContents();
         disc.Zero();
         disc.Circle(new CvPoint(50, 50), 10, new CvColor(255, 0, 0), -1);
+        double discPixels = redPixels(disc);
         sample.handlerT1(0);
-        Assertion.Assert("Slider at 0 does not show one point", redPixels(shown) == redPixels(disc));
+        Assertion.Assert("Slider at 0 does not show one point", redPixels(shown) == discPixels);
         sample.handlerT1(12);
-        Assertion.Assert("Slider at 12 does not show twelve points", redPixels(shown) == 12 * redPixels(disc));
+        Assertion.Assert("Slider at 12 does not show twelve points", redPixels(shown) == 12 * discPixels);
         window.Close();
     }
 
