@@ -15,9 +15,9 @@ public class ContourTests
     [Test]
     public void MouseTest()
     {
-        // Both windows use the same title.
+        // Each window has its own title, so each is a window of its own.
         win1 = new CvWindow("Mouse tests - drag with left button down, or right click.");
-        win2 = new CvWindow("Mouse tests - drag with left button down, or right click.");
+        win2 = new CvWindow("Mouse tests 2 - drag with left button down, or right click.");
         img1 = origImg.Clone();
         img2 = origImg.Clone();
         win1.Image = img1;

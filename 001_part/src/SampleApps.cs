@@ -87,9 +87,9 @@ public class SampleApps
                 appWin.Image = img;
                 break;
             case CvMouseEvent.RBUTTONUP:
-                // Copies into the existing img buffer, which assumes the next image has the same
-                // size as the current one.
+                // Like shift+click, a new buffer is allocated for the next image's size.
                 origImg = SomeImages.getNext();
+                img = origImg.Clone();
                 origImg.Copy(img);
                 appWin.Image = img;
                 break;

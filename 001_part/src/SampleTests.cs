@@ -82,13 +82,14 @@ public class SampleTests
     [Test]
     public void bitmapRoundTrip()
     {
-        Bitmap bm = new Bitmap(8, 4, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-        for (int x = 0; x < 8; x++)
+        // Rows of 7 pixels are padded to 24 bytes.
+        Bitmap bm = new Bitmap(7, 4, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+        for (int x = 0; x < 7; x++)
             for (int y = 0; y < 4; y++)
                 bm.SetPixel(x, y, Color.FromArgb(x * 30, y * 60, (x + y) * 20));
         CvImage image = Utils.fromBitmap(bm);
         Bitmap back = Utils.ToBitmap(image);
-        for (int x = 0; x < 8; x++)
+        for (int x = 0; x < 7; x++)
             for (int y = 0; y < 4; y++)
                 Assertion.Assert("Pixel changed", bm.GetPixel(x, y) == back.GetPixel(x, y));
     }

@@ -43,6 +43,12 @@ public class StressTests
         // Called before the storage is released, so a block that is still allocated is part of
         // what gets checked.
         stress.EndingMemCheck(false, true);
+        System.IO.TextWriter stdout = Console.Out;
+        System.IO.StringWriter pointers = new System.IO.StringWriter();
+        Console.SetOut(pointers);
+        MemChecker.cvCheck.LogPointers();
+        Console.SetOut(stdout);
+        Assertion.Assert("The marked block is not listed", pointers.ToString().Contains(" bytes)\n"));
         cvReleaseMemStorage(ref tempVar);
     }
 }

@@ -28,9 +28,9 @@ public class ToolTests
         Directory.Delete(folder, true);
     }
 
-    private void wrapperBuild(string extension)
+    private void wrapperBuild(string extension, string which = "debug")
     {
-        File.Copy(Path.Combine(bin, "OpenCVWrapper" + extension), @"C:\SharperCV\openCVWrapper\bin\debug\OpenCVWrapper" + extension);
+        File.Copy(Path.Combine(bin, "OpenCVWrapper" + extension), @"C:\SharperCV\openCVWrapper\bin\" + which + @"\OpenCVWrapper" + extension);
     }
 
     [Test]
@@ -74,7 +74,22 @@ public class ToolTests
         string page = File.ReadAllText(@"C:\SharperCV\docs\SharperCV.html");
         Assertion.Assert("Class missing", page.Contains("Class: CvImage"));
         Assertion.Assert("Method missing", page.Contains("</font> FloodFill "));
-        Assertion.Assert("Property missing", page.Contains("Property: <a name=\"CvImage.Size\">"));
+        Assertion.Assert("Property missing", page.Contains("Property: <a name=\"CvImage.Size\"> </a> <font color=\"green\">CvSize</font> Size"));
+    }
+
+    [Test]
+    public void toolsTakeLatestBuild()
+    {
+        wrapperBuild(".xml", "release");
+        wrapperBuild(".dll", "release");
+        // The release build is made first but written last.
+        File.SetLastWriteTime(@"C:\SharperCV\openCVWrapper\bin\release\OpenCVWrapper.xml", DateTime.Now.AddHours(1));
+        wrapperBuild(".xml");
+        wrapperBuild(".dll");
+        File.SetLastWriteTime(@"C:\SharperCV\openCVWrapper\bin\debug\OpenCVWrapper.xml", DateTime.Now);
+        string release = @"C:\SharperCV\openCVWrapper\bin\release\OpenCVWrapper";
+        Assertion.Assert("xmldoc2html", new xmldoc2html.Form1().Text.EndsWith(release));
+        Assertion.Assert("AssemblyToHtml", (string)typeof(AssemblyToHtml.Form1).GetMethod("getLatestBase", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null) == release);
     }
 
     [Test]

@@ -22,7 +22,7 @@ namespace xmldoc2html
 		string getBase(string which)
 		{return @"C:\SharperCV\openCVWrapper\bin\" + which + @"\OpenCVWrapper";}
 		/// <summary>
-		/// Picks whichever build's XML file was created last, falling back to the other if one file
+		/// Picks whichever build's XML file was written last, falling back to the other if one file
 		/// is missing. If neither exists the debug stem is returned and loading fails later.
 		/// </summary>
 		string getLatestBase()
@@ -31,8 +31,8 @@ namespace xmldoc2html
 			string dBase = getBase("debug");
 			if(!File.Exists(rBase+".xml")) return dBase;
 			if(!File.Exists(dBase+".xml")) return rBase;
-			// Ties in creation time go to the debug build.
-			if(File.GetCreationTime(rBase+".xml") > File.GetCreationTime(dBase+".xml")) return rBase;
+			// Ties in write time go to the debug build.
+			if(File.GetLastWriteTime(rBase+".xml") > File.GetLastWriteTime(dBase+".xml")) return rBase;
 			return dBase;
 		}
 
@@ -140,6 +140,8 @@ namespace xmldoc2html
 			ParamInfo[] parameters;
 
 			
+			theNameSpaces = new NameSpaceCollection();
+			Member.alreadyUsedXrefs.Clear();
 			int cnt = src.numItems();
 			label1.Text = cnt.ToString();
 			listBox1.Items.Clear();

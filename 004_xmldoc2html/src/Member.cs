@@ -16,10 +16,10 @@ namespace xmldoc2html
         bool isProperty;
 
         /// <summary>
-        /// Static, so it is shared across all classes and persists over repeated button clicks.
+        /// Static, so it is shared across all classes; each button click clears it.
         /// Only the first member with a given "Class.name" gets the anchor, and overloads get none.
         /// </summary>
-        private static SortedList alreadyUsedXrefs = new SortedList();
+        internal static SortedList alreadyUsedXrefs = new SortedList();
 
         public Member(bool isProperty, string name, string summary, string parameterList, ParamInfo[] parameters, string remarks, string returns)
         {
@@ -97,7 +97,8 @@ namespace xmldoc2html
         }
         public void ToHtml(TextWriter tw, ReflectSource rs, string nameSpaceName, string className)
         {
-            MethodInfo[] mis = rs.GetMethodInfo(nameSpaceName, className, name);
+            // A property's type is its getter's return type.
+            MethodInfo[] mis = rs.GetMethodInfo(nameSpaceName, className, isProperty ? "get_" + name : name);
             MethodInfo thisOne =null;
             string returnType = "";
 

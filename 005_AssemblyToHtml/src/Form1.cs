@@ -17,9 +17,8 @@ namespace AssemblyToHtml
                 return debugBase;
             if (!System.IO.File.Exists(debugBase + ".xml"))
                 return relBase;
-            // Compares creation times, not last-write times; when both times are equal the debug
-            // build is chosen.
-            if (System.IO.File.GetCreationTime(relBase + ".xml") > System.IO.File.GetCreationTime(debugBase + ".xml"))
+            // Compares last-write times; when both times are equal the debug build is chosen.
+            if (System.IO.File.GetLastWriteTime(relBase + ".xml") > System.IO.File.GetLastWriteTime(debugBase + ".xml"))
                 return relBase;
             else
                 return debugBase;

@@ -41,7 +41,7 @@ namespace MemChecker
         // Returns the amount of pointers marked, essentialy difference between new() and delete() calls.
         public static long LogAllocated() => allocated();
         // Requests the list of pointers for which some error log is provided - repeat of PrintLog for pointer only log
-        public static void LogPointers() => print_pointers();
+        public static void LogPointers() => Console.WriteLine(print_pointers());
         // Prints full log, which includes use of memory, and introduction of new errors
         public static void PrintLog()
         {
