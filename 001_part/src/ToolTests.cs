@@ -80,14 +80,14 @@ public class ToolTests
     [Test]
     public void toolsTakeLatestBuild()
     {
+        string release = @"C:\SharperCV\openCVWrapper\bin\release\OpenCVWrapper";
         wrapperBuild(".xml", "release");
         wrapperBuild(".dll", "release");
         // The release build is made first but written last.
-        File.SetLastWriteTime(@"C:\SharperCV\openCVWrapper\bin\release\OpenCVWrapper.xml", DateTime.Now.AddHours(1));
+        File.SetLastWriteTime(release + ".xml", DateTime.Now.AddHours(1));
         wrapperBuild(".xml");
         wrapperBuild(".dll");
         File.SetLastWriteTime(@"C:\SharperCV\openCVWrapper\bin\debug\OpenCVWrapper.xml", DateTime.Now);
-        string release = @"C:\SharperCV\openCVWrapper\bin\release\OpenCVWrapper";
         Assertion.Assert("xmldoc2html", new xmldoc2html.Form1().Text.EndsWith(release));
         Assertion.Assert("AssemblyToHtml", (string)typeof(AssemblyToHtml.Form1).GetMethod("getLatestBase", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null) == release);
     }
