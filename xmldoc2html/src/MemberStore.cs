@@ -20,15 +20,10 @@ namespace xmldoc2html
 
         public void Add(string methodName, Member obj)
         {
-            ArrayList item2;
             if (!theList.ContainsKey(methodName))
-            {
-                item2 = new ArrayList();
-                theList.Add(methodName, item2);
-            }
-            Object item = theList.GetByIndex(theList.IndexOfKey(methodName));
-            ArrayList item1 = (ArrayList)item;
-            item1.Add(obj);
+                theList.Add(methodName, new ArrayList());
+            ArrayList overloads = (ArrayList)theList.GetByIndex(theList.IndexOfKey(methodName));
+            overloads.Add(obj);
         }
 
         public void ToHtml(TextWriter tw, ReflectSource rs, string nameSpaceName)
