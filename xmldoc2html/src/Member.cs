@@ -112,8 +112,6 @@ namespace xmldoc2html
             else
                 if (mis.Length > 1)
             {
-                ParameterInfo[] mi0 = mis[0].GetParameters();
-                ParameterInfo[] mi1 = mis[1].GetParameters();
                 returnType = mis[0].ReturnType.ToString();
                 thisOne = mis[0];
 

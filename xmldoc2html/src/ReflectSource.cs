@@ -26,7 +26,6 @@ namespace xmldoc2html
             ArrayList res = new ArrayList();
             try
             {
-                Type[] types = theAssm.GetTypes();
                 Type t = theAssm.GetType(nameSpaceName + "." + classname);
 
 
@@ -41,8 +40,7 @@ namespace xmldoc2html
             catch
             {
             }
-            MethodInfo[] ret = (MethodInfo[])(res.ToArray(typeof(MethodInfo)));
-            return ret;
+            return (MethodInfo[])res.ToArray(typeof(MethodInfo));
 
 
         }
