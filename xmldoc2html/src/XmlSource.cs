@@ -43,22 +43,18 @@ namespace xmldoc2html
             parameters = new ParamInfo[paramNodes.Count];
             for (int i = 0; i < paramNodes.Count; i++)
             {
-                string name1 = paramNodes.Item(i).Attributes.GetNamedItem("name").InnerText;
-                string description1 = cleanUp(paramNodes.Item(i).InnerText);
-                parameters[i] = new ParamInfo(name1, description1);
+                string paramName = paramNodes.Item(i).Attributes.GetNamedItem("name").InnerText;
+                string description = cleanUp(paramNodes.Item(i).InnerText);
+                parameters[i] = new ParamInfo(paramName, description);
             }
         }
 
         private string fetchSingleNode(XmlNode nd, string selector)
         {
-            string ret;
-            XmlNode sumNode = nd.SelectSingleNode(selector);
-            if (sumNode != null)
-                ret = cleanUp(sumNode.InnerText);
-            else
-                ret = null;
-
-            return ret;
+            XmlNode node = nd.SelectSingleNode(selector);
+            if (node != null)
+                return cleanUp(node.InnerText);
+            return null;
         }
 
         /// <summary>
