@@ -35,11 +35,10 @@ namespace openCVSpriteFactory
             for (int i = 0; i < NUM_OF_SPRITES; i++)
                 someMasks[i] = sharpieMask;
 
-            SpriteAVI.Controller aSprite = new SpriteAVI.Controller(moveSprite);
             theAVI = new SpriteAVI(new CvImage(@"../images/lena.jpg"),
                                    someFiles,
                                    someMasks,
-                                   aSprite);
+                                   new SpriteAVI.Controller(moveSprite));
         }
 
 
