@@ -44,8 +44,7 @@ namespace openCVSpriteFactory
 
         public CvImage QueryFrame() { return theAVI.QueryFrame(); }
         /// <summary>
-        /// Only returns a value if the movement callback writes this field; the rectangle itself
-        /// lives inside SpriteAVI.
+        /// Where the sprite is in the latest frame, as moveSprite left it.
         /// </summary>
         public CvRect getBoundingRectangle() { return external_sprite_rectangle; }
     }
