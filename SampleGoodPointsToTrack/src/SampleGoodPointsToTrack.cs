@@ -20,7 +20,7 @@ namespace SampleGoodPointsToTrack
             // screen.
             colorImg.Copy(colorPoints, null);
             for (int i = 0; i < corners.Length; ++i)
-                colorPoints.Circle(new CvPoint(corners[i]), 10, new CvColor(255, 0, 0), -1);
+                colorPoints.Circle(new CvPoint(corners[i]), 10, CvColor.Red, -1);
 
             mainWin.Image = colorPoints;
         }

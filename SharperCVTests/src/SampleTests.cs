@@ -70,7 +70,7 @@ public class SampleTests
             sample.GetType().GetField((string)fields[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sample, fields[i + 1]);
         CvImage disc = lena.CloneWithoutContents();
         disc.Zero();
-        disc.Circle(new CvPoint(50, 50), 10, new CvColor(255, 0, 0), -1);
+        disc.Circle(new CvPoint(50, 50), 10, CvColor.Red, -1);
         double discPixels = redPixels(disc);
         sample.handlerT1(0);
         Assertion.Assert("Slider at 0 does not show one point", redPixels(shown) == discPixels);
