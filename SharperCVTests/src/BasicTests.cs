@@ -32,9 +32,9 @@ public class BasicTests
             return false;
         // AbsDiff needs matching sizes and channels, which is why the size and channel check has
         // to run first.
-        CvImage im3 = im1.AbsDiff(im2);
-        CvScalar zz = im3.Sum();
-        return zz.val0 == 0.0 && zz.val1 == 0.0 && zz.val2 == 0.0 && zz.val3 == 0.0;
+        CvImage diff = im1.AbsDiff(im2);
+        CvScalar sum = diff.Sum();
+        return sum.val0 == 0.0 && sum.val1 == 0.0 && sum.val2 == 0.0 && sum.val3 == 0.0;
     }
 
     /// <summary>
@@ -43,8 +43,8 @@ public class BasicTests
     /// </summary>
     public static bool quickChecksum(CvImage theImage, double val0, double val1, double val2, double val3)
     {
-        CvScalar zz = theImage.Sum();
-        return zz.val0 == val0 && zz.val1 == val1 && zz.val2 == val2 && zz.val3 == val3;
+        CvScalar sum = theImage.Sum();
+        return sum.val0 == val0 && sum.val1 == val1 && sum.val2 == val2 && sum.val3 == val3;
     }
     /// <summary>
     /// Three-channel overload; the fourth channel is expected to sum to zero.

@@ -27,9 +27,9 @@ public class StressTests
         // freed without an explicit release.
         for (int i = 0; i < 10; i++)
         {
-            CvImage wckd = new CvImage("lena.jpg");
+            CvImage image = new CvImage("lena.jpg");
             MemChecker.cvCheck.LogAllocated();
-            wckd = null;
+            image = null;
         }
         stress.EndingMemCheck(false, false);
     }
@@ -38,7 +38,7 @@ public class StressTests
     public void LeakTest()
     {
         stress.StartingMemCheck();
-        IntPtr tempVar = cvCreateMemStorage(0);
+        IntPtr storage = cvCreateMemStorage(0);
         MemChecker.cvCheck.LogAllocated();
         // Called before the storage is released, so a block that is still allocated is part of
         // what gets checked.
@@ -49,6 +49,6 @@ public class StressTests
         MemChecker.cvCheck.LogPointers();
         Console.SetOut(stdout);
         Assertion.Assert("The marked block is not listed", pointers.ToString().Contains(" bytes)\n"));
-        cvReleaseMemStorage(ref tempVar);
+        cvReleaseMemStorage(ref storage);
     }
 }
